@@ -143,6 +143,7 @@ namespace net.priririx.dotdouble {
         }
 
         public void ClickRestorePurchases() {
+            InAppManager.Instance.RestorePurchases();
         }
 
         public void ClickToLoginVk() {
