@@ -64,7 +64,6 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = Clone(source, map);
-            copy.activeSelf = false;
             foreach (KeyValuePair<Object, Object> pair in map)
             {
                 if (pair.Key is Component c)
