@@ -51,7 +51,12 @@ namespace net.priririx.dotdouble.WWWRequest
 
 		public static VkProfile Deserialize (Dictionary<String, object> vkProfileDict)
 		{
-			// A missing key leaves its property at the default: 0, null or false.
+			// No dictionary gives no profile. A missing key leaves its property at the default: 0, null or false.
+			if (vkProfileDict == null)
+			{
+				return null;
+			}
+
 			VkProfile vkProfile = new VkProfile ();
 			object objectValue;
 			if (vkProfileDict.TryGetValue ("id", out objectValue))
@@ -106,7 +111,7 @@ namespace net.priririx.dotdouble.WWWRequest
 
 		public static VkProfile Deserialize (String jsonValue)
 		{
-			// A JSON array or scalar gives null from this cast.
+			// A JSON array or scalar gives null from this cast, and so a null profile.
 			Dictionary<String, object> dict = Json.Deserialize (jsonValue) as Dictionary<String, object>;
 			return Deserialize (dict);
 		}

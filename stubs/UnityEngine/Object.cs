@@ -26,10 +26,17 @@ namespace UnityEngine
             return !(a == b);
         }
 
-        // Only game objects are destroyed by the game.
+        // The game destroys game objects and its screenshot textures.
         public static void Destroy(Object obj)
         {
-            EngineHost.Destroy((GameObject)obj);
+            if (obj is GameObject)
+            {
+                EngineHost.Destroy((GameObject)obj);
+            }
+            else
+            {
+                obj.destroyed = true;
+            }
         }
 
         public static void DontDestroyOnLoad(Object target)
