@@ -85,7 +85,7 @@ namespace net.priririx.dotdouble {
                     FyberIntegration.Instance.RequestRewardedVideo();
                 }
             } else {
-                ((Graphic)levelText).color = (Color)new Color32(255, 255, 255, 255);
+                levelText.color = new Color32(255, 255, 255, 255);
                 levelText.text = gameResourcesManager.CurrentLevel.ToString();
                 // The tweener is kept so ChangeLevel can stop this fade-out.
                 levelTextFadeTweener = levelText.DOFade(0f, 0.2f).SetDelay(0.45f);

@@ -24,7 +24,7 @@ namespace net.priririx.dotdouble
         {
             // The popup is reached through whichever GUIController is found in the scene, so one
             // must exist when this runs.
-            GUIController GUIcontroller = FindObjectOfType(typeof(GUIController)) as GUIController;
+            GUIController GUIcontroller = FindObjectOfType<GUIController>();
 
             GUIPopupWindow PopupWindow = GUIcontroller.PopupWindow;
             PopupWindow.gameObject.SetActive(true);

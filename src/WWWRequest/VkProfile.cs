@@ -46,7 +46,7 @@ namespace net.priririx.dotdouble.WWWRequest
 			vkProfileDict.Add ("is_member_vk_game_group", vkProfile.IsMemberVkGameGroup ? 1 : 0);
             vkProfileDict.Add("current_level", vkProfile.CurrentLevel);
 
-			return Json.Serialize (vkProfileDict).ToString ();
+			return Json.Serialize (vkProfileDict);
 		}
 
 		public static VkProfile Deserialize (Dictionary<String, object> vkProfileDict)
