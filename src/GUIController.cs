@@ -180,11 +180,9 @@ namespace net.priririx.dotdouble {
             string destination = Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
             File.WriteAllBytes(destination, dataToSave);
 
-            string shareText = string.Empty;
-
-            shareText =
+            string shareText =
                 net.priririx.Lang.LanguageManager.Instance.Format("GameOverScreen", "ShareMessage", GameResourcesManager.Instance.MaxLevel.ToString());
-            shareText += " https://play.google.com/store/apps/details?id=" + "net.priririx.dotdouble";
+            shareText += " https://play.google.com/store/apps/details?id=" + GameServiceIds.GooglePackageName;
 
             // Builds an Android ACTION_SEND intent with the saved file as EXTRA_STREAM and the
             // message as EXTRA_TEXT, then starts it from Unity's current activity.
