@@ -38,11 +38,11 @@ namespace net.priririx.dotdouble {
         /// The ring takes the same colour at alpha 62 of 255, about 24% opacity, so (200,40,40,255)
         /// gives (200,40,40,62).
         /// </summary>
-        public void SetColor(Color32 bottomColor) {
-            CircleRend.color = bottomColor;
-            Color32 x = bottomColor;
-            x.a = 62;
-            circleChildrenRend.color = x;
+        public void SetColor(Color32 color) {
+            CircleRend.color = color;
+            Color32 ringColor = color;
+            ringColor.a = 62;
+            circleChildrenRend.color = ringColor;
         }
 
         /// <summary>
@@ -50,27 +50,27 @@ namespace net.priririx.dotdouble {
         /// at 0.35 s.
         /// </summary>
         public void AnimShootCircle() {
-            Color32 x = circleChildrenRend.color;
-            x.a = 0;
+            Color32 fadedColor = circleChildrenRend.color;
+            fadedColor.a = 0;
             Sequence seq = DOTween.Sequence();
             seq.Insert(0f, circleChildrenRend.transform.DOScale(1.3f, 0.3f));
-            seq.Insert(0.25f, circleChildrenRend.DOColor(x, 0.1f));
+            seq.Insert(0.25f, circleChildrenRend.DOColor(fadedColor, 0.1f));
             seq.SetEase(Ease.Linear);
             seq.OnComplete(delegate () {
 
                 circleChildrenRend.transform.localScale = Vector3.one;
-                // Restored from the main circle's colour because x now has alpha 0.
-                Color32 z = CircleRend.color;
-                z.a = 62;
-                circleChildrenRend.color = z;
+                // Restored from the main circle's colour because fadedColor has alpha 0.
+                Color32 ringColor = CircleRend.color;
+                ringColor.a = 62;
+                circleChildrenRend.color = ringColor;
             });
         }
 
         public void ResetCircle() {
             circleChildrenRend.transform.localScale = Vector3.one;
-            Color32 z = CircleRend.color;
-            z.a = 62;
-            circleChildrenRend.color = z;
+            Color32 ringColor = CircleRend.color;
+            ringColor.a = 62;
+            circleChildrenRend.color = ringColor;
         }
     }
 }
