@@ -176,14 +176,14 @@ namespace net.priririx.dotdouble {
             gameManager.OnClickedButtonLast();
         }
 
-        public void AnimClickButton(Image buttonImage, Image circleChildrenRend) {
+        public void AnimClickButton(Image buttonImage, Image childImage) {
             Sequence seq = DOTween.Sequence();
             
-            seq.Insert(0f, circleChildrenRend.transform.DOScale(1.3f, 0.3f));
+            seq.Insert(0f, childImage.transform.DOScale(1.3f, 0.3f));
             // The flash fades to 0.4 alpha in 0.05 s while scaling, then fades out from 0.2 s to
             // 0.3 s.
-            seq.Insert(0f, circleChildrenRend.DOFade(0.4f, 0.05f));
-            seq.Insert(0.2f, circleChildrenRend.DOFade(0f, 0.1f));
+            seq.Insert(0f, childImage.DOFade(0.4f, 0.05f));
+            seq.Insert(0.2f, childImage.DOFade(0f, 0.1f));
             seq.SetEase(Ease.Linear);
         }
         #endregion
