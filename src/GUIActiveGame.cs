@@ -95,7 +95,7 @@ namespace net.priririx.dotdouble {
 
         void ActionLevelPanel() {
             // Previous is hidden only on level 1, unless MaxLevel is 1201.
-            if (gameResourcesManager.CurrentLevel == 1 && gameResourcesManager.MaxLevel != 1201) {
+            if (gameResourcesManager.CurrentLevel == 1 && gameResourcesManager.MaxLevel != GameManager.LAST_LEVEL + 1) {
                 prevLevelPanel.gameObject.SetActive(false);
             } else {
                 prevLevelPanel.gameObject.SetActive(true);
@@ -103,7 +103,7 @@ namespace net.priririx.dotdouble {
 
             // Next visibility is updated only up to level 1200. Above that the panel keeps its
             // previous state.
-            if (gameResourcesManager.CurrentLevel <= 1200) {
+            if (gameResourcesManager.CurrentLevel <= GameManager.LAST_LEVEL) {
                 if (gameResourcesManager.CurrentLevel == gameResourcesManager.MaxLevel) {
                     nextLevelPanel.gameObject.SetActive(false);
                 } else {

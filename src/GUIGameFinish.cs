@@ -61,7 +61,7 @@ namespace net.priririx.dotdouble
         public void ClickPrevLevel()
         {
             // Sets the level to 1200 and reloads it the same way as ClickNextLevel.
-            GameResourcesManager.Instance.CurrentLevel = 1200;
+            GameResourcesManager.Instance.CurrentLevel = GameManager.LAST_LEVEL;
             gameManager.PlaySoundSuccess();
             GameResourcesManager.Instance.SetGameProcess(GameProcess.Active);
             gameManager.DOColorSuccess(() => {

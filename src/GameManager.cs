@@ -13,7 +13,7 @@ namespace AppAdvisory.ii
     /// </summary>
     public class GameManager : MonoBehaviour
     {
-        private const int LAST_LEVEL = 1200;
+        public const int LAST_LEVEL = 1200;
         private const float RADIUS = 2f;
         private const float MIN_ANGLE = 15f;
 
